@@ -24,7 +24,7 @@ namespace Soltanor.com
             this.MinimizeBox = false;
             this.FormBorderStyle = FormBorderStyle.None;
            
-            JObject json = JObject.Parse(GetBrowse("https://www.members.example/ajax/app/api.php?part=browse", Properties.Settings.Default.uid,20,0));
+            JObject json = JObject.Parse(GetBrowse(Properties.Settings.Default.site + "ajax/app/api.php?part=browse", Properties.Settings.Default.uid,20,0));
             if (((JToken)json).SelectToken("data") != null)
             {
                 JToken rs = ((JToken)json).SelectToken("data");
@@ -43,7 +43,7 @@ namespace Soltanor.com
                     pictureBox.BorderStyle = BorderStyle.FixedSingle;
                     if ((string)rs[i].SelectToken("photo_type") == "1")
                     {
-                        pictureBox.LoadAsync("https://www.members.example/i/nophoto.png");
+                        pictureBox.LoadAsync(Properties.Settings.Default.site + "i/nophoto.png");
                     }
                     else
                     {

@@ -27,7 +27,7 @@ namespace Soltanor.com
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 
 
-            var myjson = Newtonsoft.Json.Linq.JObject.Parse(GetBrowse("https://www.soltanor.com/ajax/app/api.php?part=friends", Soltanor.com.Properties.Settings.Default.uid, 20, 0));
+            var myjson = Newtonsoft.Json.Linq.JObject.Parse(GetBrowse(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=friends", Soltanor.com.Properties.Settings.Default.uid, 20, 0));
             if (myjson.SelectToken("data") != null)
             {
 
@@ -51,7 +51,7 @@ namespace Soltanor.com
                     pictureBox.BorderStyle = BorderStyle.FixedSingle;
                     if ((string)mydata[x].SelectToken("photo_type") == "1")
                     {
-                        pictureBox.LoadAsync("https://www.soltanor.com/i/nophoto.png");
+                        pictureBox.LoadAsync(Soltanor.com.Properties.Settings.Default.site + "i/nophoto.png");
                     }
                     else
                     {

@@ -33,7 +33,7 @@ namespace Soltanor.com
             flowLayoutPanel2.Controls.Clear();
             flowLayoutPanel2.AutoScroll = true;
             flowLayoutPanel2.Width = 140;
-            string json = GetMes("https://www.soltanor.com/ajax/app/api.php?part=messages", Soltanor.com.Properties.Settings.Default.uid);
+            string json = GetMes(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=messages", Soltanor.com.Properties.Settings.Default.uid);
             var myjson = Newtonsoft.Json.Linq.JObject.Parse(json);
             string rid = "";
             string room_name = "";

@@ -11,7 +11,6 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.MixedReality.WebRTC;
 using Newtonsoft.Json.Linq;
 using Quobject.SocketIoClientDotNet.Client;
-using SIPSorceryMedia.Abstractions;
 namespace Soltanor.com
 {
     public class VideoCallGroup3 : Form
@@ -69,7 +68,7 @@ namespace Soltanor.com
             string[] dessert = { "Cupcake", "Cake", "Candy" };
             var options = new Quobject.SocketIoClientDotNet.Client.IO.Options();
             options.Path = "/web_socket_video_android_group";
-            var uri = new Uri("https://www.soltanor.com/");
+            var uri = new Uri(Properties.Settings.Default.site);
             Socket socket = Quobject.SocketIoClientDotNet.Client.IO.Socket(uri, options);           
             // Random 64-byte array with cryptographically secure generator
             string secureRandomString;
