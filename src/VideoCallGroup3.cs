@@ -89,11 +89,26 @@ namespace Soltanor.com
             // The room join carries the truncated random id as this client's socketId; other peers
             // address "to" and "sender" fields with it.
             socket.Emit("subscribe", obj);            
+            // Sends this client's offer or answer to the peer with id "to".
+            void SendSdp(SdpMessage sdpMessage, string to)
+            {
+                JObject obj_desc = new JObject();
+                JObject obj_sub_desc = new JObject();
+                obj_sub_desc.Add("type", sdpMessage.Type == SdpMessageType.Offer ? "offer" : "answer");
+                obj_sub_desc.Add("sdp", sdpMessage.Content);
+                obj_desc.Add("action", "sdp");
+                obj_desc.Add("room", v);
+                obj_desc.Add("sender", secureRandomString);
+                obj_desc.Add("to", to);
+                obj_desc.Add("description", obj_sub_desc);
+                socket.Emit("sdp", obj_desc);
+            }
             // The newcomer only creates the connection here. The offer arrives later through the
-            // "sdp" event from the peer that sent newUserStart.
+            // "sdp" event from the peer that sent newUserStart, and the answer goes back to it.
             socket.On("newUserStart", (data) => {
                 string sender = (string)JObject.Parse(data.ToString()).SelectToken("sender");
                 var peers_and = CreateP(dessert, sender);
+                peers_and.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, sender);
                 peers_and33.Add(peers_and);
                 peers_and_s.Add(sender);
             });
@@ -118,21 +133,10 @@ namespace Soltanor.com
                     if (peers_and_s[y].Equals(to))
                     {
                         // Result blocks this socket callback until CreateP has finished
-                        // initializing the connection.
+                        // initializing the connection. The offer is raised on another thread, so
+                        // the handler is attached before it is created.
+                        peer.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, to);
                         peer.Result.CreateOffer();
-                        peer.Result.LocalSdpReadytoSend += delegate (SdpMessage sdpMessage)
-                        {
-                            JObject obj_desc = new JObject();
-                            JObject obj_sub_desc = new JObject();
-                            obj_sub_desc.Add("type", "offer");
-                            obj_sub_desc.Add("sdp", sdpMessage.Content);
-                            obj_desc.Add("action", "sdp");
-                            obj_desc.Add("room", v);
-                            obj_desc.Add("sender", secureRandomString);
-                            obj_desc.Add("to", to);
-                            obj_desc.Add("description", obj_sub_desc);
-                            socket.Emit("sdp", obj_desc);
-                        };
                     }
                     y++;
                 }

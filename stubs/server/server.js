@@ -72,6 +72,23 @@ const server = http.createServer((req, res) => {
   }
 });
 
+// The video call's signalling: a member joins a room under its own id, and offers, answers and
+// ICE candidates go on to the member whose id is in "to".
+const io = require('socket.io')(server, { path: '/web_socket_video_android_group' });
+const clients = {};
+io.on('connection', (socket) => {
+  socket.on('subscribe', (msg) => {
+    socket.join(msg.room);
+    clients[msg.socketId] = socket;
+    socket.to(msg.room).emit('new user', { socketId: msg.socketId });
+  });
+  ['newUserStart', 'sdp', 'ice candidates'].forEach((event) => socket.on(event, (msg) => {
+    console.log(`${event} ${msg.description ? msg.description.type + ' ' : ''}${msg.sender} -> ${msg.to}`);
+    if (clients[msg.to]) clients[msg.to].emit(event, msg);
+  }));
+  socket.on('chat', (msg) => socket.to(msg.room).emit('chat', msg));
+});
+
 server.listen(Number(process.env.PORT || 8080), '127.0.0.1', () => {
   console.log(`site stand-in on http://127.0.0.1:${server.address().port}/`);
 });
