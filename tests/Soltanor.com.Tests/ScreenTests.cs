@@ -58,7 +58,7 @@ namespace Soltanor.com.Tests
             Assert.False(rooms[1].Controls.OfType<Label>().Last().Visible);
             var room = messages.Controls.Find("flowLayoutPanel1", true)[0].Controls.Cast<Control>().Single();
             Assert.Equal(new[] { "Hi Bram", "Hi Anna" }, Texts(Assert.IsType<MessagesRidP>(room.Controls[0])));
-            Assert.Contains("Bram", Texts(messages));
+            Assert.Equal("Bram", messages.Controls.Find("label2", true)[0].Text);
         }
 
         [Fact]
