@@ -47,7 +47,7 @@ namespace Soltanor.com
                     }
                     else
                     {
-                        pictureBox.LoadAsync((string)rs[i].SelectToken("photo") ?? "");
+                        pictureBox.ImageLocation = (string)rs[i].SelectToken("photo");
                     }
                     pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                     flowLayoutPanel.Controls.Add(pictureBox);

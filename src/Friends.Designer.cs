@@ -55,7 +55,7 @@ namespace Soltanor.com
                     }
                     else
                     {
-                        pictureBox.LoadAsync((string)mydata[x].SelectToken("photo") ?? "");
+                        pictureBox.ImageLocation = (string)mydata[x].SelectToken("photo");
                     }
 
                     pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;

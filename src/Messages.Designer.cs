@@ -38,7 +38,7 @@ namespace Soltanor.com
             string rid = "";
             string room_name = "";
             string room_type = "";
-            var mydata = myjson.SelectToken("data");
+            var mydata = myjson.SelectToken("data") ?? new Newtonsoft.Json.Linq.JArray();
             for (int x = 0; x < mydata.Count(); x++)
             {
                 if (x == 0)
@@ -132,7 +132,7 @@ namespace Soltanor.com
                         {
 
                             PictureBox pictureBox = new PictureBox();
-                            pictureBox.LoadAsync((string)mydata[x].SelectToken("photo")[i] ?? "");
+                            pictureBox.ImageLocation = (string)mydata[x].SelectToken("photo")[i];
                             pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                             pictureBox.Size = new Size(40, 40);
                             pictureBox.Click += (object sender, EventArgs EventArgs) => {
@@ -148,7 +148,7 @@ namespace Soltanor.com
                     else
                     {
                         PictureBox pictureBox = new PictureBox();
-                        pictureBox.LoadAsync((string)mydata[x].SelectToken("photo")[i] ?? "");
+                        pictureBox.ImageLocation = (string)mydata[x].SelectToken("photo")[i];
                         pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                         pictureBox.Size = new Size(20, 20);
                         pictureBox.Click += (object sender, EventArgs EventArgs) => {
@@ -232,6 +232,7 @@ namespace Soltanor.com
             NextForm.Width = flowLayoutPanel1.Width - 150;
             NextForm.Height = flowLayoutPanel1.Height - 50;
             NextForm.AutoScroll = true;
+            flowLayoutPanel1.Controls.Cast<Control>().ToList().ForEach(old => old.Dispose());
             flowLayoutPanel1.Controls.Clear();
             flowLayoutPanel1.Controls.Add(NextForm);
         }

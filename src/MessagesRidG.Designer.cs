@@ -20,7 +20,7 @@ namespace Soltanor.com
             this.MinimizeBox = false;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 
-            var myjson = Newtonsoft.Json.Linq.JObject.Parse(Get(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=messages_room" + "&win=1" + "&uid=" + Soltanor.com.Properties.Settings.Default.uid + "" + "&rid=" + rid + "&uid_zelf=" + Soltanor.com.Properties.Settings.Default.uid + "&uid_zelf_app=" + Soltanor.com.Properties.Settings.Default.uid + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass + "")).SelectToken("data");
+            var myjson = Newtonsoft.Json.Linq.JObject.Parse(Get(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=messages_room" + "&win=1" + "&uid=" + Soltanor.com.Properties.Settings.Default.uid + "" + "&rid=" + rid + "&uid_zelf=" + Soltanor.com.Properties.Settings.Default.uid + "&uid_zelf_app=" + Soltanor.com.Properties.Settings.Default.uid + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass + "")).SelectToken("data") ?? new Newtonsoft.Json.Linq.JArray();
             for (int x = 0; x < myjson.Count(); x++)
             {
                 Label mes = new Label();
@@ -29,7 +29,7 @@ namespace Soltanor.com
                 mes.Location = new System.Drawing.Point(25, x * 20);
                 this.Controls.Add(mes);
                 PictureBox pictureBox = new PictureBox();
-                pictureBox.LoadAsync((string)myjson[x].SelectToken("photo") ?? "");
+                pictureBox.ImageLocation = (string)myjson[x].SelectToken("photo");
                 pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                 pictureBox.Size = new Size(20, 20);
                 pictureBox.Location = new System.Drawing.Point(0, x * 20);

@@ -51,7 +51,8 @@ function api(q, host) {
       const room = data.rooms.find((r) => r.room === q.rid);
       if (!room || !room.members.includes(me.uid)) return { error: 'no such room' };
       room.read[me.uid] = room.messages.length;
-      return { data: room.messages.map((m) => ({ mes: m.mes, photo: photo(member(m.uid), host) })) };
+      // A message of a former member (not in members) comes without a photo.
+      return { data: room.messages.map((m) => ({ mes: m.mes, photo: member(m.uid) && photo(member(m.uid), host) })) };
     }
     default:
       return { error: 'unknown part' };

@@ -35,11 +35,13 @@ namespace Soltanor.com.Tests
         }
 
         [Fact]
-        public void BrowseAndFriendsShowNobodyForAWrongPass()
+        public void BrowseFriendsAndMessagesShowNobodyForAWrongPass()
         {
             LogIn("1", "k1", "wrong");
             Assert.Equal(new[] { "Browse" }, Texts(Open("button1")));
             Assert.Equal(new[] { "Friends" }, Texts(Open("button2")));
+            // No rooms, and the empty room opened first shows no messages.
+            Assert.Equal(new[] { "", "Messages" }, Texts(Open("button3")));
         }
 
         [Fact]
@@ -70,7 +72,8 @@ namespace Soltanor.com.Tests
             var roomPanel = messages.Controls.Find("flowLayoutPanel1", true)[0];
 
             Click(rooms[1]);
-            Assert.Equal(new[] { "Welcome all", "Thanks Chris" }, Texts(Assert.IsType<MessagesRidG>(roomPanel.Controls[0].Controls[0])));
+            // A former member's message comes without a photo.
+            Assert.Equal(new[] { "Welcome all", "Bye all", "Thanks Chris" }, Texts(Assert.IsType<MessagesRidG>(roomPanel.Controls[0].Controls[0])));
             Click(rooms[0].Controls.OfType<Label>().First());
             Assert.Equal(new[] { "Hi Bram", "Hi Anna" }, Texts(Assert.IsType<MessagesRidP>(roomPanel.Controls[0].Controls[0])));
             Click(rooms[1].Controls.OfType<PictureBox>().First());
