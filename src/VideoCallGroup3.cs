@@ -33,9 +33,10 @@ namespace Soltanor.com
         private static Transceiver videoTransceiver;
         private static LocalAudioTrack localAudioTrack;
         private static LocalVideoTrack localVideoTrack;
+        private Socket socket;
         private System.ComponentModel.IContainer components;
 
-        static async Task Go(string v, List<Task<PeerConnection>> peers_and33, List<string> peers_and_s)
+        async Task Go(string v, List<Task<PeerConnection>> peers_and33, List<string> peers_and_s)
         {
             // Listing webcams is only informational. A failure is written to the console and
             // capture still proceeds with the default device below.
@@ -69,7 +70,7 @@ namespace Soltanor.com
             var options = new Quobject.SocketIoClientDotNet.Client.IO.Options();
             options.Path = "/web_socket_video_android_group";
             var uri = new Uri(Properties.Settings.Default.site);
-            Socket socket = Quobject.SocketIoClientDotNet.Client.IO.Socket(uri, options);           
+            socket = Quobject.SocketIoClientDotNet.Client.IO.Socket(uri, options);           
             // Random 64-byte array with cryptographically secure generator
             string secureRandomString;
             using (var rng = new RNGCryptoServiceProvider())
@@ -103,12 +104,28 @@ namespace Soltanor.com
                 obj_desc.Add("description", obj_sub_desc);
                 socket.Emit("sdp", obj_desc);
             }
+            // Sends a local ICE candidate to the peer with id "to", in the form that the
+            // "ice candidates" handler below reads.
+            void SendIce(IceCandidate candidate, string to)
+            {
+                JObject obj_cand = new JObject();
+                JObject obj_sub_cand = new JObject();
+                obj_sub_cand.Add("candidate", candidate.Content);
+                obj_sub_cand.Add("sdpMid", candidate.SdpMid);
+                obj_sub_cand.Add("sdpMLineIndex", candidate.SdpMlineIndex);
+                obj_cand.Add("room", v);
+                obj_cand.Add("sender", secureRandomString);
+                obj_cand.Add("to", to);
+                obj_cand.Add("candidate", obj_sub_cand);
+                socket.Emit("ice candidates", obj_cand);
+            }
             // The newcomer only creates the connection here. The offer arrives later through the
             // "sdp" event from the peer that sent newUserStart, and the answer goes back to it.
             socket.On("newUserStart", (data) => {
                 string sender = (string)JObject.Parse(data.ToString()).SelectToken("sender");
                 var peers_and = CreateP(dessert, sender);
                 peers_and.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, sender);
+                peers_and.Result.IceCandidateReadytoSend += candidate => SendIce(candidate, sender);
                 peers_and33.Add(peers_and);
                 peers_and_s.Add(sender);
             });
@@ -134,8 +151,9 @@ namespace Soltanor.com
                     {
                         // Result blocks this socket callback until CreateP has finished
                         // initializing the connection. The offer is raised on another thread, so
-                        // the handler is attached before it is created.
+                        // the handlers are attached before it is created.
                         peer.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, to);
+                        peer.Result.IceCandidateReadytoSend += candidate => SendIce(candidate, to);
                         peer.Result.CreateOffer();
                     }
                     y++;
@@ -284,6 +302,20 @@ namespace Soltanor.com
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                // Closing the call leaves the room and releases the connections, the local tracks
+                // and the devices.
+                socket?.Close();
+                foreach (var peer in peers_and33)
+                {
+                    peer.Result.Close();
+                }
+                localAudioTrack?.Dispose();
+                localVideoTrack?.Dispose();
+                microphoneSource?.Dispose();
+                webcamSource?.Dispose();
             }
             base.Dispose(disposing);
         }

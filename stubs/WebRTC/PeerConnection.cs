@@ -1,6 +1,7 @@
 // Stand-in for the PeerConnection of Microsoft.MixedReality.WebRTC: there is no media or network
 // transport here. Offers and answers are SDP text written from the connection's own transceivers,
-// and a connection that holds both its local and its remote description counts as connected.
+// each section gathers one host candidate, and a connection that holds its local and its remote
+// description and at least one of the remote peer's candidates counts as connected.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +14,7 @@ namespace Microsoft.MixedReality.WebRTC
 
     public enum SdpMessageType { Offer, Answer }
 
-    public enum IceConnectionState { Connected }
+    public enum IceConnectionState { Connected, Closed }
 
     public class SdpMessage
     {
@@ -57,6 +58,7 @@ namespace Microsoft.MixedReality.WebRTC
         private bool connected;
 
         public event Action<SdpMessage> LocalSdpReadytoSend;
+        public event Action<IceCandidate> IceCandidateReadytoSend;
         public event Action Connected;
         public event Action<IceConnectionState> IceStateChanged;
         public event Action<RemoteVideoTrack> VideoTrackAdded;
@@ -106,7 +108,23 @@ namespace Microsoft.MixedReality.WebRTC
 
         public void AddIceCandidate(IceCandidate candidate)
         {
-            lock (sync) candidates.Add(candidate);
+            lock (sync)
+            {
+                candidates.Add(candidate);
+                CheckConnected();
+            }
+        }
+
+        /// <summary>Ends the connection: its descriptions and the remote candidates are dropped.</summary>
+        public void Close()
+        {
+            lock (sync)
+            {
+                local = remote = null;
+                candidates.Clear();
+                if (connected) IceStateChanged?.Invoke(IceConnectionState.Closed);
+                connected = false;
+            }
         }
 
         private bool SetLocal(SdpMessageType type, IEnumerable<(string kind, Transceiver own)> sections)
@@ -122,14 +140,19 @@ namespace Microsoft.MixedReality.WebRTC
             }
             var message = new SdpMessage { Type = type, Content = sdp.ToString() };
             local = message;
-            Task.Run(() => LocalSdpReadytoSend?.Invoke(message));
+            Task.Run(() =>
+            {
+                LocalSdpReadytoSend?.Invoke(message);
+                for (int i = 0; i < mid; i++)
+                    IceCandidateReadytoSend?.Invoke(new IceCandidate { SdpMid = i.ToString(), SdpMlineIndex = i, Content = $"candidate:{i} 1 udp 2122260223 127.0.0.1 9 typ host" });
+            });
             CheckConnected();
             return true;
         }
 
         private void CheckConnected()
         {
-            if (connected || local == null || remote == null) return;
+            if (connected || local == null || remote == null || candidates.Count == 0) return;
             connected = true;
             IceStateChanged?.Invoke(IceConnectionState.Connected);
             Connected?.Invoke();

@@ -1,5 +1,6 @@
 // Stand-in for the media sources and tracks of Microsoft.MixedReality.WebRTC: there is no camera
-// or microphone here, so the device sources list no device and no frame ever arrives.
+// or microphone here, so the device sources list no device, no frame ever arrives, and disposing
+// a source or a track has nothing to release.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -13,10 +14,16 @@ namespace Microsoft.MixedReality.WebRTC
 
     public class VideoTrackSource
     {
+        public void Dispose()
+        {
+        }
     }
 
     public class AudioTrackSource
     {
+        public void Dispose()
+        {
+        }
     }
 
     public class DeviceVideoTrackSource : VideoTrackSource
@@ -54,6 +61,10 @@ namespace Microsoft.MixedReality.WebRTC
     {
         internal string Name;
 
+        public void Dispose()
+        {
+        }
+
         public static LocalVideoTrack CreateFromSource(VideoTrackSource source, LocalVideoTrackInitConfig initConfig)
         {
             return new LocalVideoTrack { Name = initConfig.trackName };
@@ -63,6 +74,10 @@ namespace Microsoft.MixedReality.WebRTC
     public class LocalAudioTrack
     {
         internal string Name;
+
+        public void Dispose()
+        {
+        }
 
         public static LocalAudioTrack CreateFromSource(AudioTrackSource source, LocalAudioTrackInitConfig initConfig)
         {

@@ -26,6 +26,8 @@ namespace Soltanor.com.Tests
             var observer = IO.Socket(new Uri(Properties.Settings.Default.site), new IO.Options { Path = "/web_socket_video_android_group" });
             observer.On(Socket.EVENT_CONNECT, () => connected.Set());
             observer.On("new user", data => joined.Add((string)JObject.Parse(data.ToString())["socketId"]));
+            var greeted = new BlockingCollection<string>();
+            observer.On("newUserStart", data => greeted.Add((string)JObject.Parse(data.ToString())["sender"]));
             observer.Emit("subscribe", new JObject { { "room", "call" }, { "socketId", "observer" } });
             // Dismisses the message box with the client's id, as a user would.
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -48,6 +50,13 @@ namespace Soltanor.com.Tests
                 Assert.Equal(2, Regex.Matches(output.ToString(), "PeerConnection: connected").Count);
                 Assert.Equal(new[] { secondId }, first.peers_and_s);
                 Assert.Equal(new[] { firstId }, second.peers_and_s);
+
+                // A closed call has left the room: only the other member greets a newcomer.
+                first.Close();
+                observer.Emit("subscribe", new JObject { { "room", "call" }, { "socketId", "late" } });
+                Assert.True(greeted.TryTake(out string greeter, 20000));
+                Assert.Equal(secondId, greeter);
+                Assert.False(greeted.TryTake(out greeter, 1000));
             }
             finally
             {
