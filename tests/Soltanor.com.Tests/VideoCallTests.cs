@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -29,9 +30,15 @@ namespace Soltanor.com.Tests
             var greeted = new BlockingCollection<string>();
             observer.On("newUserStart", data => greeted.Add((string)JObject.Parse(data.ToString())["sender"]));
             observer.Emit("subscribe", new JObject { { "room", "call" }, { "socketId", "observer" } });
-            // Dismisses the message box with the client's id, as a user would.
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => !(f is VideoCallGroup3)).ToList().ForEach(f => f.Close());
+            // Dismisses the message box with the client's id once it has stood a second, as a user
+            // would: the socket library drops an emit made just as its connection opens.
+            var shown = new List<Form>();
+            var timer = new System.Windows.Forms.Timer { Interval = 1000 };
+            timer.Tick += (s, e) =>
+            {
+                shown.ForEach(f => f.Close());
+                shown = Application.OpenForms.Cast<Form>().Where(f => !(f is VideoCallGroup3)).ToList();
+            };
             timer.Start();
             try
             {
