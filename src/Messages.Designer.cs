@@ -51,9 +51,9 @@ namespace Soltanor.com
                 Label mes = new Label();
                 mes.Size = new System.Drawing.Size(150, 15);
                 mes.Text = (string)mydata[x].SelectToken("mes");
-                Label by = new Label();
-                by.Size = new System.Drawing.Size(150, 15);
-                by.Text = (string)mydata[x].SelectToken("mes_time_text");
+                Label time = new Label();
+                time.Size = new System.Drawing.Size(150, 15);
+                time.Text = (string)mydata[x].SelectToken("mes_time_text");
                 Label aantal_new = new Label();
                 aantal_new.Size = new System.Drawing.Size(35, 25);
                 aantal_new.ForeColor = System.Drawing.Color.White;
@@ -90,7 +90,7 @@ namespace Soltanor.com
                     pan.Height = 85;
                     name.Location = new System.Drawing.Point(0, 40);
                     mes.Location = new System.Drawing.Point(0, 55);
-                    by.Location = new System.Drawing.Point(0, 70);
+                    time.Location = new System.Drawing.Point(0, 70);
                     aantal_new.Location = new System.Drawing.Point(85, 0);
                 }
                 else
@@ -98,7 +98,7 @@ namespace Soltanor.com
                     pan.Height = 65;
                     name.Location = new System.Drawing.Point(0, 20);
                     mes.Location = new System.Drawing.Point(0, 35);
-                    by.Location = new System.Drawing.Point(0, 50);
+                    time.Location = new System.Drawing.Point(0, 50);
                     aantal_new.Location = new System.Drawing.Point(85, 0);
                 }
 
@@ -184,7 +184,7 @@ namespace Soltanor.com
                 mes.Tag = (string)mydata[x].SelectToken("room") + "|" + (string)mydata[x].SelectToken("room_type") + "|" + name.Text;
                 pan.Controls.Add(name);
                 pan.Controls.Add(mes);
-                pan.Controls.Add(by);
+                pan.Controls.Add(time);
                 pan.Controls.Add(aantal_new);
                 flowLayoutPanel2.Controls.Add(pan);
                 flowLayoutPanel2.Visible = true;

@@ -22,11 +22,11 @@ namespace Soltanor.com
         private static Microsoft.Extensions.Logging.ILogger logger = NullLogger.Instance;
         private static Form _form;
         /// <summary>
-        /// Parallel to peers_and33: entry i here is the remote id for the connection at index i
+        /// Parallel to peers: entry i here is the remote id for the connection at index i
         /// there. Both lists are always appended together, so the indexes stay aligned.
         /// </summary>
-        public List<string> peers_and_s = new List<string>();
-        public List<Task<PeerConnection>> peers_and33 = new List<Task<PeerConnection>>();
+        public List<string> peerIds = new List<string>();
+        public List<Task<PeerConnection>> peers = new List<Task<PeerConnection>>();
         private static AudioTrackSource microphoneSource;
         private static VideoTrackSource webcamSource;
         private static Transceiver audioTransceiver;
@@ -36,7 +36,7 @@ namespace Soltanor.com
         private Socket socket;
         private System.ComponentModel.IContainer components;
 
-        async Task Go(string v, List<Task<PeerConnection>> peers_and33, List<string> peers_and_s)
+        async Task Go(string room, List<Task<PeerConnection>> peers, List<string> peerIds)
         {
             // Listing webcams is only informational. A failure is written to the console and
             // capture still proceeds with the default device below.
@@ -52,7 +52,7 @@ namespace Soltanor.com
                 Console.WriteLine(ex.Message);
             }
             // Sources and tracks are static and created once. Every peer connection made by
-            // CreateP sends these same local tracks.
+            // CreatePeerConnection sends these same local tracks.
             webcamSource = await DeviceVideoTrackSource.CreateAsync();
             var videoTrackConfig = new LocalVideoTrackInitConfig
             {
@@ -85,7 +85,7 @@ namespace Soltanor.com
             secureRandomString = secureRandomString.Substring(0, 10);
             MessageBox.Show(secureRandomString);
             JObject obj = new JObject();
-            obj.Add("room", v);
+            obj.Add("room", room);
             obj.Add("socketId", secureRandomString);
             // The room join carries the truncated random id as this client's socketId; other peers
             // address "to" and "sender" fields with it.
@@ -98,7 +98,7 @@ namespace Soltanor.com
                 obj_sub_desc.Add("type", sdpMessage.Type == SdpMessageType.Offer ? "offer" : "answer");
                 obj_sub_desc.Add("sdp", sdpMessage.Content);
                 obj_desc.Add("action", "sdp");
-                obj_desc.Add("room", v);
+                obj_desc.Add("room", room);
                 obj_desc.Add("sender", secureRandomString);
                 obj_desc.Add("to", to);
                 obj_desc.Add("description", obj_sub_desc);
@@ -113,7 +113,7 @@ namespace Soltanor.com
                 obj_sub_cand.Add("candidate", candidate.Content);
                 obj_sub_cand.Add("sdpMid", candidate.SdpMid);
                 obj_sub_cand.Add("sdpMLineIndex", candidate.SdpMlineIndex);
-                obj_cand.Add("room", v);
+                obj_cand.Add("room", room);
                 obj_cand.Add("sender", secureRandomString);
                 obj_cand.Add("to", to);
                 obj_cand.Add("candidate", obj_sub_cand);
@@ -123,11 +123,11 @@ namespace Soltanor.com
             // "sdp" event from the peer that sent newUserStart, and the answer goes back to it.
             socket.On("newUserStart", (data) => {
                 string sender = (string)JObject.Parse(data.ToString()).SelectToken("sender");
-                var peers_and = CreateP(dessert, sender);
-                peers_and.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, sender);
-                peers_and.Result.IceCandidateReadytoSend += candidate => SendIce(candidate, sender);
-                peers_and33.Add(peers_and);
-                peers_and_s.Add(sender);
+                var newPeer = CreatePeerConnection(dessert, sender);
+                newPeer.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, sender);
+                newPeer.Result.IceCandidateReadytoSend += candidate => SendIce(candidate, sender);
+                peers.Add(newPeer);
+                peerIds.Add(sender);
             });
             socket.On("new user", (data) => {
                 JObject jdata = JObject.Parse(data.ToString());
@@ -139,17 +139,17 @@ namespace Soltanor.com
                 // this client's id, so it builds a connection to answer on rather than offering
                 // too.
                 socket.Emit("newUserStart", obj_nu);
-                var peers_and = CreateP(dessert, to);
-                peers_and33.Add(peers_and);
-                peers_and_s.Add(to);
+                var newPeer = CreatePeerConnection(dessert, to);
+                peers.Add(newPeer);
+                peerIds.Add(to);
                 int y = 0;
-                // y walks peers_and_s in step with peers_and33 to find the connection for this id.
+                // y walks peerIds in step with peers to find the connection for this id.
                 // If an id appears twice, every matching connection is acted on.
-                foreach (Task<PeerConnection> peer in peers_and33)
+                foreach (Task<PeerConnection> peer in peers)
                 {
-                    if (peers_and_s[y].Equals(to))
+                    if (peerIds[y].Equals(to))
                     {
-                        // Result blocks this socket callback until CreateP has finished
+                        // Result blocks this socket callback until CreatePeerConnection has finished
                         // initializing the connection. The offer is raised on another thread, so
                         // the handlers are attached before it is created.
                         peer.Result.LocalSdpReadytoSend += sdpMessage => SendSdp(sdpMessage, to);
@@ -168,16 +168,16 @@ namespace Soltanor.com
                     JObject jobj2 = JObject.Parse(jdata.SelectToken("candidate").ToString());
                     jobj2?.SelectToken("candidate");
                     var index = jobj2?.SelectToken("sdpMLineIndex");
-                    var canidateContetnt = jobj2?.SelectToken("candidate");
+                    var candidateContent = jobj2?.SelectToken("candidate");
                     var mid = jobj2?.SelectToken("sdpMid");
                     var sender = (string)jdata.SelectToken("sender");
                     int x = 0;
                     // The explicit casts throw if sdpMLineIndex is missing or null, so a candidate
                     // without it ends this handler before it reaches any connection.
-                    IceCandidate iceCandidate = new IceCandidate() { SdpMlineIndex = (int)index, SdpMid = (string)mid, Content = (string)canidateContetnt };
-                    foreach (var peer in peers_and33)
+                    IceCandidate iceCandidate = new IceCandidate() { SdpMlineIndex = (int)index, SdpMid = (string)mid, Content = (string)candidateContent };
+                    foreach (var peer in peers)
                     {
-                        if (peers_and_s[x].Equals(sender))
+                        if (peerIds[x].Equals(sender))
                         {
                             peer.Result.AddIceCandidate(iceCandidate);
                         }
@@ -212,9 +212,9 @@ namespace Soltanor.com
                     };
                 }
                 int x = 0;
-                foreach (var peer in peers_and33)
+                foreach (var peer in peers)
                 {
-                    if (peers_and_s[x].Equals(sender))
+                    if (peerIds[x].Equals(sender))
                     {
                         // The remote description is awaited before CreateAnswer, because an answer
                         // can only be produced once the remote offer is applied.
@@ -228,19 +228,19 @@ namespace Soltanor.com
                 }
             });
         }
-        public VideoCallGroup3(string v)
+        public VideoCallGroup3(string room)
         {
             InitializeComponent();
             // Go is not awaited, so the form finishes constructing while devices open and the
             // socket connects. Exceptions thrown after the first await are not raised here.
-            Go(v, peers_and33, peers_and_s);
+            Go(room, peers, peerIds);
         }
         /// <summary>
         /// Builds one connection per remote participant, using a single public STUN server for
         /// candidate gathering. The video and audio transceivers are added in that order and set to
         /// send and receive the shared local tracks.
         /// </summary>
-        static async Task<PeerConnection> CreateP(string[] args, string s)
+        static async Task<PeerConnection> CreatePeerConnection(string[] args, string remoteId)
         {
             bool needVideo = Array.Exists(args, arg => arg == "-v" || arg == "--video");
             bool needAudio = Array.Exists(args, arg => arg == "-a" || arg == "--audio");
@@ -308,7 +308,7 @@ namespace Soltanor.com
                 // Closing the call leaves the room and releases the connections, the local tracks
                 // and the devices.
                 socket?.Close();
-                foreach (var peer in peers_and33)
+                foreach (var peer in peers)
                 {
                     peer.Result.Close();
                 }

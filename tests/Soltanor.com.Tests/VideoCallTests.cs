@@ -55,8 +55,8 @@ namespace Soltanor.com.Tests
                     Thread.Sleep(100);
                 }
                 Assert.Equal(2, Regex.Matches(output.ToString(), "PeerConnection: connected").Count);
-                Assert.Equal(new[] { secondId }, first.peers_and_s);
-                Assert.Equal(new[] { firstId }, second.peers_and_s);
+                Assert.Equal(new[] { secondId }, first.peerIds);
+                Assert.Equal(new[] { firstId }, second.peerIds);
 
                 // A closed call has left the room: only the other member greets a newcomer.
                 first.Close();
