@@ -25,9 +25,9 @@ namespace Soltanor.com
             this.FormBorderStyle = FormBorderStyle.None;
            
             JObject json = JObject.Parse(GetBrowse(Properties.Settings.Default.site + "ajax/app/api.php?part=browse", Properties.Settings.Default.uid,20,0));
-            if (((JToken)json).SelectToken("data") != null)
+            if (json.SelectToken("data") != null)
             {
-                JToken rs = ((JToken)json).SelectToken("data");
+                JToken rs = json.SelectToken("data");
                 int count = rs.Count();
                 for (int i = 0; i < count; i++)
                 {

@@ -73,7 +73,7 @@ namespace Soltanor.com
         {
             System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
 
-            return client.GetStringAsync(url + "&win=1&uid=" + uid + "&uid_zelf_app=" + uid + "&uid_zelf=" + uid + "&page=" + page + "&per_page=" + per_page + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass + "").Result;
+            return client.GetStringAsync(url + "&win=1&uid=" + uid + "&uid_zelf_app=" + uid + "&uid_zelf=" + uid + "&page=" + page + "&per_page=" + per_page + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass).Result;
         }
         /// <summary>
         /// Clean up any resources being used.

@@ -20,7 +20,7 @@ namespace Soltanor.com
             this.MinimizeBox = false;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 
-            var myjson = Newtonsoft.Json.Linq.JObject.Parse(Get(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=messages_room" + "&win=1" + "&rid=" + rid + "&uid_zelf=" + Soltanor.com.Properties.Settings.Default.uid + "&uid=" + Soltanor.com.Properties.Settings.Default.uid + "&uid_zelf_app=" + Soltanor.com.Properties.Settings.Default.uid + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass + "")).SelectToken("data") ?? new Newtonsoft.Json.Linq.JArray();
+            var myjson = Newtonsoft.Json.Linq.JObject.Parse(Get(Soltanor.com.Properties.Settings.Default.site + "ajax/app/api.php?part=messages_room" + "&win=1" + "&rid=" + rid + "&uid_zelf=" + Soltanor.com.Properties.Settings.Default.uid + "&uid=" + Soltanor.com.Properties.Settings.Default.uid + "&uid_zelf_app=" + Soltanor.com.Properties.Settings.Default.uid + "&key=" + Soltanor.com.Properties.Settings.Default.key + "&pass=" + Soltanor.com.Properties.Settings.Default.pass)).SelectToken("data") ?? new Newtonsoft.Json.Linq.JArray();
             for (int x = 0; x < myjson.Count(); x++)
             {
                 Label mes = new Label();

@@ -166,7 +166,6 @@ namespace Soltanor.com
                 if (jdata.ContainsKey("candidate"))
                 {
                     JObject jobj2 = JObject.Parse(jdata.SelectToken("candidate").ToString());
-                    jobj2?.SelectToken("candidate");
                     var index = jobj2?.SelectToken("sdpMLineIndex");
                     var candidateContent = jobj2?.SelectToken("candidate");
                     var mid = jobj2?.SelectToken("sdpMid");
@@ -189,10 +188,6 @@ namespace Soltanor.com
                 JObject jdata = JObject.Parse(data.ToString());
                 JObject jobj = JObject.Parse(jdata.SelectToken("description").ToString());
                 var sender = (string)jdata.SelectToken("sender");
-                if (jdata.ContainsKey("to"))
-                {
-                    jdata.SelectToken("to").ToString();
-                }
                 SdpMessage sessiondesc;
                 // Any type other than "offer" is treated as an answer.
                 if ("offer".Equals((string)jobj.SelectToken("type")))
